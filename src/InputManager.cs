@@ -1,6 +1,9 @@
 using UnityEngine;
 using Zenject;
 
+public class InputStartSignal {}
+public class InputEndSignal {}
+
 public class InputManager : MonoBehaviour
 {
     private GameManager m_GameManager;

@@ -11,6 +11,9 @@ public struct OnPlayerWalkingSignal {
 }
 
 public class OnPlayerPunchSignal {}
+public class OnPlayerIdleSignal {}
+public class OnPlayerResetSignal {}
+public class OnPlayerDeathSignal {}
 
 public struct RotatorSetupCompleted {
     public Transform transform;

@@ -94,25 +94,3 @@ public class Rotator : DisposableMonoBehaviour
         m_isRotating = false;
     }
 }
-
-public struct RotatorSetupCompleted
-{
-    public Transform m_RotatorTransform;
-    public bool m_FirstSetup;
-
-    public RotatorSetupCompleted(Transform rotator, bool firstSetup)
-    {
-        m_RotatorTransform = rotator;
-        m_FirstSetup = firstSetup;
-    }
-}
-
-public struct StickRotatedSignal
-{
-    public float m_StickSize;
-
-    public StickRotatedSignal(float stickSize)
-    {
-        m_StickSize = stickSize;
-    }
-}

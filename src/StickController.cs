@@ -3,6 +3,9 @@ using UniRx;
 using UnityEngine;
 using Zenject;
 
+public class StickScalingSignal {}
+public class StickCreatedSignal {}
+
 /// <summary>
 /// Grows the stick upward while input is held and announces the finished stick on release.
 /// </summary>
