@@ -13,5 +13,12 @@ public class PlayerTests
         var next = session.Stands[1];
         session.Reach((next.min + next.perfectMin) / 2);
         Assert.Equal("1", session.Score);
+
+        // The stands shifted, the stick and hero are back at the pivot, the tutorial is gone.
+        Assert.Equal(3, session.Stands.Length);
+        Assert.Equal(session.Pivot, session.Stands[0].max, 2);
+        Assert.Equal(0f, session.StickLength);
+        Assert.Equal(session.Pivot - 0.1f, session.HeroX, 2);
+        Assert.DoesNotContain("tutorial", session.Line("texts"));
     }
 }
