@@ -10,8 +10,7 @@ public class PlayerTests
         session.Play();
         Assert.Equal("0", session.Score);
         Assert.Equal(3, session.Stands.Length);
-        var next = session.Stands[1];
-        session.Reach((next.min + next.perfectMin) / 2);
+        session.ScoreOne();
         Assert.Equal("1", session.Score);
 
         // The stands shifted, the stick and hero are back at the pivot, the tutorial is gone.

@@ -21,7 +21,7 @@ public class RoundTests
     public void TooShortFallsAndLaterTouchesAreIgnored()
     {
         using var session = new Session().Play();
-        var output = session.Reach(session.Stands[1].min - 0.3f);
+        var output = session.Fall();
         Assert.Contains("result_score \"0\"", session.Line("texts"));
         Assert.Contains("animator Hero: idle", output);
         Assert.Equal(-5.5f, session.HeroY, 2);
@@ -57,8 +57,7 @@ public class RoundTests
         using var session = new Session().Play();
         for (var score = 1; score <= 4; score++)
         {
-            var next = session.Stands[1];
-            session.Reach((next.min + next.perfectMin) / 2);
+            session.ScoreOne();
             Assert.Equal(score.ToString(), session.Score);
             Assert.Equal(3, session.Stands.Length);
         }

@@ -83,5 +83,24 @@ public sealed class Session : IDisposable
         return Run("touch " + (x - pivot).ToString("0.000", CultureInfo.InvariantCulture), "wait " + wait.ToString(CultureInfo.InvariantCulture));
     }
 
+    public string ScoreOne()
+    {
+        var next = Stands[1];
+        return Reach((next.min + next.perfectMin) / 2);
+    }
+
+    public string Fall() => Reach(Stands[1].min - 0.3f);
+
+    /// <summary>
+    /// From a fall to the game over panel, back to the title, and a new run.
+    /// </summary>
+    public string Restart()
+    {
+        Fall();
+        return Run("wait 8", "click restart_button", "wait 3", "click play_button", "wait 3");
+    }
+
+    public static GameData GameData => Zenject.ProjectContext.Instance.Container.Resolve<GameData>();
+
     public void Dispose() => File.Delete(PrefsFile);
 }
