@@ -29,6 +29,11 @@ public static class GamePlayer
     public static void Boot()
     {
         Engine.Reset();
+        Launch();
+    }
+
+    public static void Launch()
+    {
         Screen.width = 1080;
         Screen.height = 1920;
         NPSettings.Billing.Products = new[]

@@ -20,13 +20,18 @@ public sealed class Session : IDisposable
 
     static Session() => Console.SetOut(s_Output);
 
-    public Session(string prefsFile = null)
+    /// <summary>
+    /// beforeLaunch runs on the fresh engine, before the app starts.
+    /// </summary>
+    public Session(string prefsFile = null, Action beforeLaunch = null)
     {
         PrefsFile = prefsFile ?? Path.GetTempFileName();
         if (prefsFile == null) File.Delete(PrefsFile);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
         Mark();
-        GamePlayer.Boot();
+        UnityEngine.Engine.Reset();
+        beforeLaunch?.Invoke();
+        GamePlayer.Launch();
         GamePlayer.PrintScreen();
     }
 
