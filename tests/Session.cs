@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -105,7 +106,26 @@ public sealed class Session : IDisposable
         return Run("wait 8", "click restart_button", "wait 3", "click play_button", "wait 3");
     }
 
-    public static GameData GameData => Zenject.ProjectContext.Instance.Container.Resolve<GameData>();
+    public static T Resolve<T>() => Zenject.ProjectContext.Instance.Container.Resolve<T>();
+
+    public static GameData GameData => Resolve<GameData>();
+
+    /// <summary>
+    /// Subscribes, lets the frames run for the answers, and returns what came.
+    /// </summary>
+    public static (List<T> values, Exception error) Await<T>(IObservable<T> source, float seconds = 0.5f)
+    {
+        var values = new List<T>();
+        Exception error = null;
+        UniRx.ObservableExtensions.Subscribe(source, values.Add, e => error = e);
+        Frames(seconds);
+        return (values, error);
+    }
+
+    public static void Frames(float seconds = 0.5f)
+    {
+        for (var i = 0; i < seconds * 60; i++) UnityEngine.Engine.Frame();
+    }
 
     public void Dispose() => File.Delete(PrefsFile);
 }
