@@ -90,7 +90,7 @@ public static class GamePlayer
         for (var i = 0; i <= frames; i++)
         {
             var phase = i == 0 ? TouchPhase.Began : i == frames ? TouchPhase.Ended : TouchPhase.Stationary;
-            Input.touches = new[] { new Touch { phase = phase, position = new Vector2(Screen.width / 2f, Screen.height / 2f) } };
+            Input.touches = new[] { new Touch { phase = phase } };
             Engine.Frame();
         }
         Input.touches = new Touch[0];

@@ -204,7 +204,6 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase;
-        public Vector2 position;
     }
 
     /// <summary>
@@ -318,11 +317,7 @@ namespace UnityEngine.SceneManagement
 
         public static void Register(string name, Action build) => s_Scenes[name] = build;
 
-        public static void LoadScene(string sceneName)
-        {
-            if (!s_Scenes.ContainsKey(sceneName)) throw new ArgumentException("Scene '" + sceneName + "' is not registered");
-            s_Pending = sceneName;
-        }
+        public static void LoadScene(string sceneName) => s_Pending = sceneName;
 
         internal static void Reset()
         {

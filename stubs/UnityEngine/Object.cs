@@ -132,11 +132,8 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public Transform transform => (Transform)m_Components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>
         /// A new object lives in the loaded scene; a RectTransform among the types makes it a UI object.
@@ -256,8 +253,6 @@ namespace UnityEngine
         }
 
         public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
 
         /// <summary>
         /// Setting the parent keeps the world position.
