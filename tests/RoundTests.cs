@@ -46,7 +46,7 @@ public class RoundTests
         var length = (next.min + next.perfectMin) / 2 - session.Pivot;
         var output = session.Run($"touch {length:0.000}", "touch 0.5");
         Assert.Single(output.Split('\n'), l => l.Contains("punch"));
-        Assert.Equal(length, session.StickLength, 1);
+        Assert.InRange(session.StickLength, length - 0.02f, length + 0.02f);
         session.Run("wait 3");
         Assert.Equal("1", session.Score);
     }
