@@ -17,7 +17,6 @@ namespace UniRx
 
     public interface IConnectableObservable<T> : IObservable<T>
     {
-        IDisposable Connect();
     }
 
     public static class Observable
@@ -26,7 +25,6 @@ namespace UniRx
         {
             internal System.Reactive.Subjects.IConnectableObservable<T> m_Inner;
 
-            public IDisposable Connect() => m_Inner.Connect();
             public IDisposable Subscribe(IObserver<T> observer) => m_Inner.Subscribe(observer);
         }
 
