@@ -146,7 +146,7 @@ public class GameUI : DisposableMonoBehaviour
                 // Subscribe is required to actually start the ad request.
                 m_AdsKit.ShowVideoInterstitial().Subscribe();
             }
-            else
+            else if (!m_GameData.isContinuing)
             {
                 m_GameData.gamesTillLastInterstitial++;
             }

@@ -60,6 +60,7 @@ public class GameOverTests
         Assert.DoesNotContain("ads: showing video", output);
         Assert.Equal("1", session.Score);
         Assert.Equal(3, session.Stands.Length);
+        Assert.Equal(5, Session.GameData.gamesTillLastInterstitial);
 
         session.Fall();
         Assert.Equal("buttons: restart_button, leaderboard_button, rate_button", session.Line("buttons"));
