@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear }
+    public enum Ease { Linear }
 
     /// <summary>
     /// Runs from the frame after it is made, reading its start value then.

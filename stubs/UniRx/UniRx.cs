@@ -6,13 +6,9 @@ using Rx = System.Reactive.Linq.Observable;
 
 namespace UniRx
 {
-    public struct Unit : IEquatable<Unit>
+    public struct Unit
     {
         public static readonly Unit Default = new Unit();
-
-        public bool Equals(Unit other) => true;
-        public override bool Equals(object obj) => obj is Unit;
-        public override int GetHashCode() => 0;
     }
 
     public interface IConnectableObservable<T> : IObservable<T>

@@ -48,9 +48,8 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
-        public override Bounds bounds => new Bounds(transform.position + offset,
+        public override Bounds bounds => new Bounds(transform.position,
             new Vector3(size.x * transform.localScale.x, size.y * transform.localScale.y, 0));
     }
 

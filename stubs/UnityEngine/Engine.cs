@@ -199,7 +199,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Stationary, Ended }
 
     public struct Touch
     {
@@ -301,7 +301,7 @@ namespace UnityEngine.SceneManagement
         public string name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     /// <summary>
     /// Scenes are what the player registered under a name. A load happens at the end of the

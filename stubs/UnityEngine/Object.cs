@@ -132,7 +132,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public Transform transform => (Transform)m_Components[0];
-        public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>
@@ -206,9 +205,7 @@ namespace UnityEngine
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject.transform;
-        public string tag => m_GameObject.tag;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component

@@ -60,7 +60,7 @@ namespace VoxelBusters.NativePlugins
     #region Billing
     public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED }
 
-    public enum eBillingTransactionVerificationState { NOT_CHECKED, SUCCESS, FAILED }
+    public enum eBillingTransactionVerificationState { SUCCESS, FAILED }
 
     public class BillingProduct
     {
