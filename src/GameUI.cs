@@ -155,7 +155,7 @@ public class GameUI : DisposableMonoBehaviour
 
     private void SetupButton()
     {
-        m_RestartButton.onClick.AddListener(Quit);
+        m_RestartButton.onClick.AddListener(Restart);
         m_LeaderboardButton.onClick.AddListener(ShowLeaderboard);
         m_VideoButton.onClick.AddListener(ShowVideoAds);
         m_RateButton.onClick.AddListener(Rate);
@@ -217,12 +217,21 @@ public class GameUI : DisposableMonoBehaviour
 
         m_GameManager.PlayVideoAds().Subscribe(result =>
         {
-            result.If(() =>
+            result.IfOrElse(() =>
             {
                 // Resumes only when the result is true.
                 m_Navigator.ResumeGameAfterVideo();
-            });
-        });
+            }, ResumeRetry);
+        }, error => ResumeRetry());
+    }
+
+    /// <summary>
+    /// A video that gave no reward lifts the cover and lets the retry countdown run on.
+    /// </summary>
+    private void ResumeRetry()
+    {
+        m_TopCover.gameObject.SetActive(false);
+        m_RetryExpirationSequence.NotNull(() => m_RetryExpirationSequence.Play());
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ public class GameOverTests
         Assert.Contains("leaderboard MAIN_LEADERBOARD: best 1", session.Run("click leaderboard_button", "wait 1"));
         Assert.Contains("rate: ", session.Run("click rate_button"));
         session.Run("click restart_button", "wait 3");
-        Assert.Contains("play_button", session.Line("buttons"));
+        Assert.Equal("0", session.Score);
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void SkippedVideoResumesNothing()
+    public void SkippedVideoRevivesNothingAndTheCountdownRunsOn()
     {
         using var session = new Session().Play();
         session.Fall();
@@ -75,6 +75,8 @@ public class GameOverTests
         session.Run("click video_button", "wait 6");
         Assert.Equal(-5.5f, session.HeroY, 2);
         Assert.DoesNotContain("score_text", session.Line("texts"));
+        session.Run("wait 8");
+        Assert.Equal("buttons: restart_button, leaderboard_button, rate_button", session.Line("buttons"));
     }
 
     [Fact]

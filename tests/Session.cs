@@ -98,12 +98,12 @@ public sealed class Session : IDisposable
     public string Fall() => Reach(Stands[1].min - 0.3f);
 
     /// <summary>
-    /// From a fall to the game over panel, back to the title, and a new run.
+    /// From a fall to the game over panel, and its restart into a new run.
     /// </summary>
     public string Restart()
     {
         Fall();
-        return Run("wait 8", "click restart_button", "wait 3", "click play_button", "wait 3");
+        return Run("wait 8", "click restart_button", "wait 3");
     }
 
     public static T Resolve<T>() => Zenject.ProjectContext.Instance.Container.Resolve<T>();

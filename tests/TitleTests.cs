@@ -31,14 +31,14 @@ public class TitleTests
     }
 
     [Fact]
-    public void PlayStartsAFreshRunWithARevive()
+    public void RestartStartsAFreshRunWithARevive()
     {
         using var session = new Session().Play();
         session.ScoreOne();
         session.Fall();
         session.Run("click video_button", "wait 6");
         session.Fall();
-        var output = session.Run("wait 1", "click restart_button", "wait 3", "click play_button", "wait 3");
+        var output = session.Run("wait 1", "click restart_button", "wait 3");
         Assert.Contains("audio SoundManager(Clone): play", output);
         Assert.Equal("0", session.Score);
         session.Fall();

@@ -204,6 +204,12 @@ namespace DG.Tweening
             t.m_Paused = true;
             return t;
         }
+
+        public static T Play<T>(this T t) where T : Tween
+        {
+            t.m_Paused = false;
+            return t;
+        }
     }
 
     public static class ShortcutExtensions
