@@ -165,5 +165,9 @@ public class AdsKitTests
         first.Subscribe();
         Assert.IsType<AdsKitAlreadyRunningException>(Session.Await(kit.ShowRewardedAd(), Advertisement.VIDEO_LENGTH + 0.1f).error);
         Assert.Single(Session.Await(kit.ShowRewardedAd(), Advertisement.VIDEO_LENGTH + 0.1f).values);
+
+        var chained = Session.Await(kit.ShowRewardedAd().SelectMany(x => kit.ShowVideoInterstitial()), 2 * Advertisement.VIDEO_LENGTH + 0.1f);
+        Assert.Null(chained.error);
+        Assert.Single(chained.values);
     }
 }

@@ -113,7 +113,13 @@ namespace TalroRex.Monetization {
         /// pending, so a late callback cannot reach a later task.
         /// </summary>
         private void HandleShowResult(ShowResult result) {
-            m_currentTask.NotNull(() => {
+            // The slot is freed before the observer hears, so it may start the next ad at once.
+            var currentTask = m_currentTask;
+            var adData = m_adData;
+            m_currentTask = null;
+            m_adData = null;
+
+            currentTask.NotNull(() => {
                 AdsResult adsResult = null;
                 switch (result) {
                     case ShowResult.Failed:
@@ -121,24 +127,21 @@ namespace TalroRex.Monetization {
                         break;
                     case ShowResult.Finished:
                         adsResult = new AdsResult(AdsResult.EAdsResult.COMPLETED);
-                        m_adData.sendFinishEvent.If(() => {
-                            AnalyticsEvent.AdComplete(true, AdvertisingNetwork.UnityAds, null, m_adData.adFinishData);
+                        adData.sendFinishEvent.If(() => {
+                            AnalyticsEvent.AdComplete(true, AdvertisingNetwork.UnityAds, null, adData.adFinishData);
                         });
                         break;
                     case ShowResult.Skipped:
                         adsResult = new AdsResult(AdsResult.EAdsResult.SKIPPED);
-                        m_adData.sendSkipEvent.If(() => {
-                            AnalyticsEvent.AdSkip(true, AdvertisingNetwork.UnityAds, null, m_adData.adSkipData);
+                        adData.sendSkipEvent.If(() => {
+                            AnalyticsEvent.AdSkip(true, AdvertisingNetwork.UnityAds, null, adData.adSkipData);
                         });
                         break;
                 }
 
-                m_currentTask.OnNext(adsResult);
-                m_currentTask.OnCompleted();
+                currentTask.OnNext(adsResult);
+                currentTask.OnCompleted();
             });
-
-            m_currentTask = null;
-            m_adData = null;
         }
         #endregion
     }

@@ -135,7 +135,7 @@ public class BillingKit {
 	// logs the iap via AnalyticsEvent.IAPTransaction
 	private void OnDidFinishTransaction(BillingTransaction transaction) {
 		m_BuyTask.NotNull(() => {
-			transaction.NotNull(() => {
+			transaction.NotNullOrElse(() => {
 				// on transaction success post transaction
 				if(transaction.VerificationState == eBillingTransactionVerificationState.SUCCESS) {
 					if(transaction.TransactionState == eBillingTransactionState.PURCHASED) {
@@ -154,11 +154,13 @@ public class BillingKit {
                         });
 						m_BuyTask.OnNext(new BillingKitTransaction(transaction));
 						m_BuyTask.OnCompleted();
+						return;
 					}
 				}
 				m_BuyTask.OnError(new Exception(transaction.Error));
+			}, () => {
+				m_BuyTask.OnError(new Exception("Billing Transaction unkown error"));
 			});
-			m_BuyTask.OnError(new Exception("Billing Transaction unkown error"));
 		});
 		m_BuyTask = null;
         m_BillingData = null;
@@ -167,15 +169,16 @@ public class BillingKit {
 	private void OnDidFinishRestoringPurchases(BillingTransaction[] transactions, string error) { 
 		m_RestoreTask.NotNull(() => {
 			error.NullOrElse(() => {
-				transactions.NotNull(() => {
+				transactions.NotNullOrElse(() => {
 					var mappedTransactions = transactions.FlatMap(it => new BillingKitTransaction(it));
 					m_RestoreTask.OnNext(mappedTransactions);
 					m_RestoreTask.OnCompleted();
+				}, () => {
+					m_RestoreTask.OnError(new Exception("Billing Transaction unkown error"));
 				});
 			}, () => {
 				m_RestoreTask.OnError(new Exception(error));
 			});
-			m_RestoreTask.OnError(new Exception("Billing Transaction unkown error"));
             m_RestoreTask = null;
 		});
         m_RestoreTask = null;
