@@ -73,11 +73,11 @@ public class GameUI : DisposableMonoBehaviour
     #region INIT METHODS
 
     [Inject]
-    public void Init(GameManager gameManeger, SoundManager soundManager, LeaderboardKit leaderboardKit,
+    public void Init(GameManager gameManager, SoundManager soundManager, LeaderboardKit leaderboardKit,
         RateMyAppKit rateMyAppKit, AdsKit adsKit, GameData gameData, Navigator navigator,
         SceneTransitionManager sceneTransitionManager, NoAdsHelper noAdsHelper, SignalBus signalBus)
     {
-        m_GameManager = gameManeger;
+        m_GameManager = gameManager;
         m_SoundManager = soundManager;
         m_LeaderboardKit = leaderboardKit;
         m_RateMyAppKit = rateMyAppKit;

@@ -7,13 +7,13 @@ public class InputEndSignal {}
 public class InputManager : MonoBehaviour
 {
     private GameManager m_GameManager;
-    private SignalBus m_SingalBus;
+    private SignalBus m_SignalBus;
     private bool m_IsClicked;
     
     [Inject]
-    public void Init(GameManager gameManeger, SignalBus signalBus) {
-        m_GameManager = gameManeger;
-        m_SingalBus = signalBus;
+    public void Init(GameManager gameManager, SignalBus signalBus) {
+        m_GameManager = gameManager;
+        m_SignalBus = signalBus;
     }
 
     private void Update()
@@ -40,13 +40,13 @@ public class InputManager : MonoBehaviour
 
     private void StartInput()
     {
-        m_SingalBus.Fire<InputStartSignal>();
+        m_SignalBus.Fire<InputStartSignal>();
         m_IsClicked = true;
     }
 
     private void StopInput()
     {
-        m_SingalBus.Fire<InputEndSignal>();
+        m_SignalBus.Fire<InputEndSignal>();
         m_IsClicked = false;
     }
 }
