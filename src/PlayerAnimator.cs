@@ -126,9 +126,9 @@ public class PlayerAnimator : DisposableMonoBehaviour
         m_SignalBus.Fire<OnPlayerDeathSignal>();
     }
 
-    private void Reset(Transform rotatorTransfrom, bool firstSetup) {
+    private void Reset(Transform rotatorTransform, bool firstSetup) {
         // The hero stands m_GoOffset left of the rotator's x, keeping the current y and z.
-        Vector3 walkHomePos = new Vector3(rotatorTransfrom.position.x - m_GoOffset, transform.position.y, transform.position.z);
+        Vector3 walkHomePos = new Vector3(rotatorTransform.position.x - m_GoOffset, transform.position.y, transform.position.z);
 
         // The first setup snaps into place and sends no reset signal. Later resets glide for 0.5 s
         // and then fire OnPlayerResetSignal.

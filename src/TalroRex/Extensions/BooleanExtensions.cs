@@ -22,22 +22,22 @@ namespace TalroRex.Extensions {
 		/// <summary>
 		/// Exactly one of the two actions runs.
 		/// </summary>
-		public static void IfOrElse(this bool value, Action trueLambda, Action falseLamda) {
+		public static void IfOrElse(this bool value, Action trueLambda, Action falseLambda) {
 			if(value) {
 				trueLambda();
 			} else {
-				falseLamda();
+				falseLambda();
 			}
 		}
 
         /// <summary>
         /// Same as IfOrElse with the test inverted: trueLambda runs when value is false.
         /// </summary>
-        public static void IfNotOrElse(this bool value, Action trueLambda, Action falseLamda) {
+        public static void IfNotOrElse(this bool value, Action trueLambda, Action falseLambda) {
             if(!value) {
                 trueLambda();
             } else {
-                falseLamda();
+                falseLambda();
             }
         }
 
