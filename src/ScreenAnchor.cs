@@ -16,25 +16,25 @@ public class ScreenAnchor : MonoBehaviour {
 
 	private void Awake () {
         // The top right screen corner in world space, which gives the right and top edges.
-        var viewport_to_screenpoint = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
+        var topRightCorner = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
         switch(m_AnchorPosition) {
             case EAnchorPosition.TOP: {
                 // m_Padding is in world units and always moves the object inward from the edge.
-                transform.position = new Vector3(transform.position.x, viewport_to_screenpoint.y - m_Padding, transform.position.z);
+                transform.position = new Vector3(transform.position.x, topRightCorner.y - m_Padding, transform.position.z);
                 break;
             }
             case EAnchorPosition.LEFT: {	
                 // Left and bottom use the negated corner, so they line up only when Camera.main is
                 // centered on world x 0 and y 0.
-                transform.position = new Vector3(-viewport_to_screenpoint.x + m_Padding, transform.position.y, transform.position.z);
+                transform.position = new Vector3(-topRightCorner.x + m_Padding, transform.position.y, transform.position.z);
                 break;
             }
             case EAnchorPosition.RIGHT: {
-                transform.position = new Vector3(viewport_to_screenpoint.x - m_Padding, transform.position.y, transform.position.z);
+                transform.position = new Vector3(topRightCorner.x - m_Padding, transform.position.y, transform.position.z);
                 break;
             }
             case EAnchorPosition.BOTTOM: {
-                transform.position = new Vector3(transform.position.x, -viewport_to_screenpoint.y + m_Padding, transform.position.z);
+                transform.position = new Vector3(transform.position.x, -topRightCorner.y + m_Padding, transform.position.z);
                 break;
             }
         }

@@ -12,7 +12,7 @@ public class StandSpawner : DisposableMonoBehaviour
 {
 	#region INJECT METHODS
 	[Inject(Id = "stand_spawn_neareast")]
-	private Transform m_Neareast;
+	private Transform m_Nearest;
 	[Inject(Id = "stand_spawn_farthest")]
 	private Transform m_Farthest;
 	#endregion
@@ -63,8 +63,8 @@ public class StandSpawner : DisposableMonoBehaviour
 	{
 		// Random x between the two spawn markers, shifted right by distance; y and z always come
 		// from the near marker.
-		var x = UnityEngine.Random.Range(m_Neareast.position.x + distance, m_Farthest.position.x + distance);
-		var pos = new Vector3(x, m_Neareast.position.y, m_Neareast.position.z);
+		var x = UnityEngine.Random.Range(m_Nearest.position.x + distance, m_Farthest.position.x + distance);
+		var pos = new Vector3(x, m_Nearest.position.y, m_Nearest.position.z);
 		var stand = m_StandFactory.Create(firstStand);
 		stand.RootTransform.position = pos;
 		stand.RootTransform.parent = transform;
